@@ -30,12 +30,13 @@ public class MoviePlayerTests
         media = movie.GetComponentInChildren<MediaPlayerCtrl>();
         media.length = 10;
         movie.ReturnObject = menu;
-        Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "Resources", "subtitles"));
     }
 
     private void Play(string srt, string languageCode = "en", bool atBottom = true)
     {
-        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "subtitles", "test_" + languageCode + ".txt"), srt);
+        string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "subtitles");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "test_" + languageCode + ".txt"), srt);
         movie.PlayMovieAtPath("movie.mp4", "test", languageCode, atBottom);
     }
 
