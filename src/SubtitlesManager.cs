@@ -26,7 +26,7 @@ class SubtitlesManager : MonoBehaviour {
     {
         for (int i=0;i < m_SubtitleData.Count; i ++)
         {
-            if ( ( time <= m_SubtitleData[i].end ) && ( time >= m_SubtitleData[i].start ) )
+            if ( m_SubtitleData[i] != null && ( time <= m_SubtitleData[i].end ) && ( time >= m_SubtitleData[i].start ) )
             {
                 return m_SubtitleData[i].text;
             }
@@ -38,7 +38,7 @@ class SubtitlesManager : MonoBehaviour {
     {
         for (int i = 0; i < m_SubtitleData.Count; i++)
         {
-            if ((time <= m_SubtitleData[i].end) && (time >= m_SubtitleData[i].start))
+            if (m_SubtitleData[i] != null && (time <= m_SubtitleData[i].end) && (time >= m_SubtitleData[i].start))
             {
                 return m_SubtitleData[i];
             }

@@ -117,6 +117,8 @@ public class MoviePlayerTests
         Assert.Equal(3, subtitles.subtitleData.Count);
         Assert.Null(subtitles.subtitleData[1]);
         Assert.Equal("C", subtitles.subtitleData[2].text);
+        Assert.Equal("C", subtitles.getCurrentSubtitle(3.5f));
+        Assert.Same(subtitles.subtitleData[2], subtitles.getCurrentSubtitleObj(3.5f));
     }
 
     [Theory]
