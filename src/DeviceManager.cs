@@ -10,7 +10,6 @@ public static class DeviceManager
 	{
 
 		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaClass DMClass = new AndroidJavaClass("android.util.DisplayMetrics");
 		
 		AndroidJavaObject metrics = new AndroidJavaObject("android.util.DisplayMetrics");
 		
